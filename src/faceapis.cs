@@ -5,7 +5,7 @@ using RestSharp;
 
 namespace FaceRecognition
 {
-    class faceapis
+    public class faceapis
 
     {
 

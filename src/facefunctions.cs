@@ -10,12 +10,14 @@ using static FaceRecognition.faceapis;
 
 namespace FaceRecognition
 {
-    class facefunctions
+    public class facefunctions
     {
+        public static String serviceurl = "https://www.facescan-service.example";
+
         public static string getemaillist(string email, string pass)
         {
             String str1 = "";
-            String lockurl = "https://www.facescan-service.example/facerecog";
+            String lockurl = serviceurl + "/facerecog";
 
             faceapis.getemailrequest req = new faceapis.getemailrequest();
             RestRequest rstreq = new RestRequest("", Method.Get);
@@ -48,7 +50,7 @@ namespace FaceRecognition
         public static string getcampaignlist(string email, string pass)
         {
             String str1 = "";
-            String lockurl = "https://www.facescan-service.example/facerecog";
+            String lockurl = serviceurl + "/facerecog";
 
             faceapis.getcampaignrequest req = new faceapis.getcampaignrequest();
             RestRequest rstreq = new RestRequest("", Method.Get);
@@ -81,7 +83,7 @@ namespace FaceRecognition
         public static string getidcampaignlist(string email, string pass, string campaign)
         {
             String str1 = "";
-            String lockurl = "https://www.facescan-service.example/facerecog";
+            String lockurl = serviceurl + "/facerecog";
 
             faceapis.getidcampaignrequest req = new faceapis.getidcampaignrequest();
             RestRequest rstreq = new RestRequest("", Method.Get);
@@ -114,7 +116,7 @@ namespace FaceRecognition
 
         public static string facecompare(string email, string pass, string apitype, string campaign, string refno, int stationid, string imgencoded)
         {
-            String lockurl = "https://www.facescan-service.example/facerecog";
+            String lockurl = serviceurl + "/facerecog";
 
             faceapis.getcomparerequest req = new faceapis.getcomparerequest();
             RestRequest rstreq = new RestRequest("", Method.Get);
@@ -149,7 +151,7 @@ namespace FaceRecognition
 
         public static string faceregister(string email, string pass, string name, string campaign, string id, string imgencoded)
         {
-            String lockurl = "https://www.facescan-service.example/facerecog";
+            String lockurl = serviceurl + "/facerecog";
 
             faceapis.getregisterrequest req = new faceapis.getregisterrequest();
             RestRequest rstreq = new RestRequest("", Method.Get);
@@ -184,7 +186,7 @@ namespace FaceRecognition
         public static string getlocks(string email, string pass)
         {
             String str1 = "";
-            String lockurl = "https://www.facescan-service.example/facerecog";
+            String lockurl = serviceurl + "/facerecog";
 
             faceapis.getlockrequest req = new faceapis.getlockrequest();
             RestRequest rstreq = new RestRequest("", Method.Get);
@@ -258,7 +260,7 @@ namespace FaceRecognition
         public static string putiid(string email, string pass, string id)
         {
             String str1 = "";
-            String lockurl = "https://www.facescan-service.example/Campaign"; 
+            String lockurl = serviceurl + "/Campaign"; 
 
             faceapis.getidrequest req = new faceapis.getidrequest();
             RestRequest rstreq = new RestRequest("", Method.Get);
