@@ -299,7 +299,7 @@ namespace FaceRecognition
             int pmark = -1;
             for (int i1 = 0; i1 < st1.Length; i1++)
             {
-                str1 = str1 + System.Convert.ToChar(System.Convert.ToChar(st1.Substring(i1, 1)) + fint * pmark).ToString();
+                str1 = str1 + System.Convert.ToChar((System.Convert.ToChar(st1.Substring(i1, 1)) + fint * pmark + 256) % 256).ToString();
                 pmark = pmark * -1;
             }
             str1 = str1 + System.Convert.ToChar(fint).ToString();
@@ -325,7 +325,7 @@ namespace FaceRecognition
             int fint = (System.Convert.ToChar(str1.Substring(sp1 - 1,1)));
             for (int i1 = 0; i1 < str1.Length - 1; i1++)
             {
-                str2 = str2 + System.Convert.ToChar(System.Convert.ToChar(str1.Substring(i1, 1)) + fint * pmark).ToString();
+                str2 = str2 + System.Convert.ToChar((System.Convert.ToChar(str1.Substring(i1, 1)) + fint * pmark + 256) % 256).ToString();
                 pmark = pmark * -1;
             }
             return str2;

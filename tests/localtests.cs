@@ -12,6 +12,10 @@ public class localtests
         string encoded = facefunctions.encodepass("Door#Pass42");
         Assert.NotEqual("Door#Pass42", encoded);
         Assert.Equal("Door#Pass42", facefunctions.decodepass(encoded));
+        for (int i = 0; i < 20; i++)
+        {
+            Assert.Equal("Müller1", facefunctions.decodepass(facefunctions.encodepass("Müller1")));
+        }
     }
 
     [Fact]
