@@ -1,7 +1,4 @@
 using System;
-using System.Linq.Expressions;
-using Newtonsoft.Json;
-using RestSharp;
 
 namespace FaceRecognition
 {
