@@ -130,17 +130,13 @@ namespace FaceRecognition
 
             string json = JsonConvert.SerializeObject(req);
 
-            String str1 = System.Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(json));  //not used
-
             rstreq.Method = Method.Post;
             rstreq.Resource = "/facescanchkb64api.php";
-
-            string jsonReq = json;
 
             var client = new RestClient(lockurl);
             rstreq.RequestFormat = DataFormat.Json;
             rstreq.AddHeader("Content-Type", "application/json");
-            rstreq.AddJsonBody(jsonReq);
+            rstreq.AddJsonBody(json);
             rstreq.AddHeader("X-Requested-With", "XMLHttpRequest");
             var response = client.Execute(rstreq);
 
@@ -168,13 +164,11 @@ namespace FaceRecognition
 
             rstreq.Method = Method.Post;
             rstreq.Resource = "/faceaaddregapi2.php";
-             
-            string jsonReq = str1;
 
             var client = new RestClient(lockurl);
             rstreq.RequestFormat = DataFormat.Json;
             rstreq.AddHeader("Content-Type", "application/json");
-            rstreq.AddJsonBody(jsonReq);
+            rstreq.AddJsonBody(str1);
             rstreq.AddHeader("X-Requested-With", "XMLHttpRequest");
             var response = client.Execute(rstreq);
 
