@@ -16,7 +16,7 @@ namespace FaceRecognition
         public static string getemaillist(string email, string pass)
         {
             String str1 = "";
-            String lockurl = serviceurl + "/facerecog";
+            String apiurl = serviceurl + "/facerecog";
 
             faceapis.getemailrequest req = new faceapis.getemailrequest();
             RestRequest rstreq = new RestRequest("", Method.Get);
@@ -35,7 +35,7 @@ namespace FaceRecognition
 
             string jsonReq = JsonConvert.SerializeObject(req1);
 
-            var client = new RestClient(lockurl);
+            var client = new RestClient(apiurl);
             rstreq.RequestFormat = DataFormat.Json;
             rstreq.AddHeader("Content-Type", "application/json");
             rstreq.AddJsonBody(jsonReq);
@@ -49,7 +49,7 @@ namespace FaceRecognition
         public static string getcampaignlist(string email, string pass)
         {
             String str1 = "";
-            String lockurl = serviceurl + "/facerecog";
+            String apiurl = serviceurl + "/facerecog";
 
             faceapis.getcampaignrequest req = new faceapis.getcampaignrequest();
             RestRequest rstreq = new RestRequest("", Method.Get);
@@ -68,7 +68,7 @@ namespace FaceRecognition
 
             string jsonReq = JsonConvert.SerializeObject(req1);
 
-            var client = new RestClient(lockurl);
+            var client = new RestClient(apiurl);
             rstreq.RequestFormat = DataFormat.Json;
             rstreq.AddHeader("Content-Type", "application/json");
             rstreq.AddJsonBody(jsonReq);
@@ -82,7 +82,7 @@ namespace FaceRecognition
         public static string getidcampaignlist(string email, string pass, string campaign)
         {
             String str1 = "";
-            String lockurl = serviceurl + "/facerecog";
+            String apiurl = serviceurl + "/facerecog";
 
             faceapis.getidcampaignrequest req = new faceapis.getidcampaignrequest();
             RestRequest rstreq = new RestRequest("", Method.Get);
@@ -102,7 +102,7 @@ namespace FaceRecognition
 
             string jsonReq = JsonConvert.SerializeObject(req1);
 
-            var client = new RestClient(lockurl);
+            var client = new RestClient(apiurl);
             rstreq.RequestFormat = DataFormat.Json;
             rstreq.AddHeader("Content-Type", "application/json");
             rstreq.AddJsonBody(jsonReq);
@@ -115,7 +115,7 @@ namespace FaceRecognition
 
         public static string facecompare(string email, string pass, string apitype, string campaign, string refno, int stationid, string imgencoded)
         {
-            String lockurl = serviceurl + "/facerecog";
+            String apiurl = serviceurl + "/facerecog";
 
             faceapis.getcomparerequest req = new faceapis.getcomparerequest();
             RestRequest rstreq = new RestRequest("", Method.Get);
@@ -133,7 +133,7 @@ namespace FaceRecognition
             rstreq.Method = Method.Post;
             rstreq.Resource = "/facescanchkb64api.php";
 
-            var client = new RestClient(lockurl);
+            var client = new RestClient(apiurl);
             rstreq.RequestFormat = DataFormat.Json;
             rstreq.AddHeader("Content-Type", "application/json");
             rstreq.AddJsonBody(json);
@@ -146,7 +146,7 @@ namespace FaceRecognition
 
         public static string faceregister(string email, string pass, string name, string campaign, string id, string imgencoded)
         {
-            String lockurl = serviceurl + "/facerecog";
+            String apiurl = serviceurl + "/facerecog";
 
             faceapis.getregisterrequest req = new faceapis.getregisterrequest();
             RestRequest rstreq = new RestRequest("", Method.Get);
@@ -165,7 +165,7 @@ namespace FaceRecognition
             rstreq.Method = Method.Post;
             rstreq.Resource = "/faceaaddregapi2.php";
 
-            var client = new RestClient(lockurl);
+            var client = new RestClient(apiurl);
             rstreq.RequestFormat = DataFormat.Json;
             rstreq.AddHeader("Content-Type", "application/json");
             rstreq.AddJsonBody(str1);
@@ -179,7 +179,7 @@ namespace FaceRecognition
         public static string getlocks(string email, string pass)
         {
             String str1 = "";
-            String lockurl = serviceurl + "/facerecog";
+            String apiurl = serviceurl + "/facerecog";
 
             faceapis.getlockrequest req = new faceapis.getlockrequest();
             RestRequest rstreq = new RestRequest("", Method.Get);
@@ -198,7 +198,7 @@ namespace FaceRecognition
 
             string jsonReq = JsonConvert.SerializeObject(req1);
 
-            var client = new RestClient(lockurl);
+            var client = new RestClient(apiurl);
             rstreq.RequestFormat = DataFormat.Json;
             rstreq.AddHeader("Content-Type", "application/json");
             rstreq.AddJsonBody(jsonReq);
@@ -253,7 +253,7 @@ namespace FaceRecognition
         public static string putiid(string email, string pass, string id)
         {
             String str1 = "";
-            String lockurl = serviceurl + "/Campaign"; 
+            String apiurl = serviceurl + "/Campaign"; 
 
             faceapis.getidrequest req = new faceapis.getidrequest();
             RestRequest rstreq = new RestRequest("", Method.Get);
@@ -273,7 +273,7 @@ namespace FaceRecognition
 
             string jsonReq = JsonConvert.SerializeObject(req1); 
 
-            var client = new RestClient(lockurl);
+            var client = new RestClient(apiurl);
             rstreq.RequestFormat = DataFormat.Json;
             rstreq.AddHeader("Content-Type", "application/json");
             rstreq.AddJsonBody(jsonReq);
