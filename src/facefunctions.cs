@@ -288,14 +288,14 @@ namespace FaceRecognition
         {
             string str1 = "";
             string str2 = "";
-            int fint = new Random().Next(1, 19);
-            int pmark = -1;
+            int shift = new Random().Next(1, 19);
+            int sign = -1;
             for (int i1 = 0; i1 < st1.Length; i1++)
             {
-                str1 = str1 + System.Convert.ToChar((System.Convert.ToChar(st1.Substring(i1, 1)) + fint * pmark + 256) % 256).ToString();
-                pmark = pmark * -1;
+                str1 = str1 + System.Convert.ToChar((System.Convert.ToChar(st1.Substring(i1, 1)) + shift * sign + 256) % 256).ToString();
+                sign = sign * -1;
             }
-            str1 = str1 + System.Convert.ToChar(fint).ToString();
+            str1 = str1 + System.Convert.ToChar(shift).ToString();
             for (int i2 = 0; i2 < str1.Length; i2++)
             {
                 str2 = str2 + ((int)System.Convert.ToChar(str1.Substring(i2, 1))).ToString("X2");  
@@ -308,18 +308,18 @@ namespace FaceRecognition
         {
             string str1 = "";
             string str2 = "";
-            int pmark = 1;
+            int sign = 1;
             int sp1 = 0;
             for (int i2 = 0; i2 < estr1.Length; i2 = i2 + 2)
             {
                 str1 = str1 + System.Convert.ToChar(System.Convert.ToInt16(estr1.Substring(i2, 2), 16)).ToString(); 
             }
             sp1 = str1.Length;
-            int fint = (System.Convert.ToChar(str1.Substring(sp1 - 1,1)));
+            int shift = System.Convert.ToChar(str1.Substring(sp1 - 1,1));
             for (int i1 = 0; i1 < str1.Length - 1; i1++)
             {
-                str2 = str2 + System.Convert.ToChar((System.Convert.ToChar(str1.Substring(i1, 1)) + fint * pmark + 256) % 256).ToString();
-                pmark = pmark * -1;
+                str2 = str2 + System.Convert.ToChar((System.Convert.ToChar(str1.Substring(i1, 1)) + shift * sign + 256) % 256).ToString();
+                sign = sign * -1;
             }
             return str2;
         }
